@@ -1,0 +1,29 @@
+using UnityEngine;
+using System.Collections;
+using UnityEngine.UI;
+
+public class Scoregame : MonoBehaviour {
+	public Text myscore;
+	public int targetscore;
+	public static int scroeget;
+
+	void  Start () 
+	{
+		// Static, so it survives scene loads; reset here so each level starts counting from zero.
+		scroeget = 0;
+	}
+
+	void  Update () 
+	{
+		myscore.text = "Score :" + scroeget.ToString();
+		if (scroeget == targetscore)
+		{
+			StartCoroutine(Wait());
+		}
+	}
+	
+	IEnumerator Wait(){
+		yield return  new WaitForSeconds(2);
+		gamecontroler.isgmeclear = true;
+	}
+}
