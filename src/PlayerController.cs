@@ -214,6 +214,7 @@ public class PlayerController : MonoBehaviour {
 	{
 		if (jumpFlag == false & GameGlobalInfo.GlobalInfo.groundFlag == false)
         {
+			StartCoroutine(JumpAction());
 		}
 	}
 
@@ -246,7 +247,7 @@ public class PlayerController : MonoBehaviour {
         if (col.gameObject.tag == "Box")
         {
 
-            score.scoredis++;
+            Scoregame.scroeget++;
             AudioSource.PlayClipAtPoint(coinsound, Camera.main.transform.position, 2f);
             Destroy(col.gameObject, 1.0f);
         }

@@ -82,6 +82,7 @@ public class gamecontroler : MonoBehaviour {
 		}
 		if(isgameover)
 		{
+			GameGlobalInfo.GlobalInfo.gameState = GameGlobalInfo.GlobalInfo.enumGameState.LevelEnd;
 			AudioListener.pause = true;
 			if(overad==true){
 				GSSdk.Instance.ShowSequence(3);
@@ -97,6 +98,7 @@ public class gamecontroler : MonoBehaviour {
 
 		if(isgmeclear)
 		{
+			GameGlobalInfo.GlobalInfo.gameState = GameGlobalInfo.GlobalInfo.enumGameState.LevelEnd;
 			AudioListener.pause = true;
 			if(sucad==true){
 				GSSdk.Instance.ShowSequence(3);
