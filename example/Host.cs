@@ -72,7 +72,7 @@ public static class Host
         var parts = target.Split('.');
         var type = typeof(PlayerController).Assembly.GetType(parts[0]);
         var method = type == null || parts.Length < 2 ? null : type.GetMethod(parts[1], Type.EmptyTypes);
-        var component = Engine.Objects.Where(o => o.activeSelf).SelectMany(o => o.components).FirstOrDefault(c => type != null && type.IsInstanceOfType(c));
+        var component = Engine.Live<Component>().FirstOrDefault(c => type != null && type.IsInstanceOfType(c));
         if (method == null) Console.WriteLine("no such type or method: " + target);
         else if (component == null) Console.WriteLine("no active " + type.Name + " in this scene");
         else

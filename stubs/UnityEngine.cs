@@ -25,14 +25,14 @@ namespace UnityEngine
         public static void Frame()
         {
             Begin();
-            var behaviours = Live().SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray();
+            var behaviours = Live<MonoBehaviour>();
             if (Time.timeScale != 0)
             {
                 foreach (var b in behaviours) Call(b, "FixedUpdate");
                 Physics.Step();
             }
             foreach (var b in behaviours) Call(b, "Update");
-            foreach (var a in Live().SelectMany(o => o.components.OfType<NavMeshAgent>()).ToArray()) a.Step();
+            foreach (var a in Live<NavMeshAgent>()) a.Step();
             var running = routines.ToArray();
             routines.Clear();
             foreach (var r in running)
@@ -62,16 +62,17 @@ namespace UnityEngine
         /// <summary>An active behaviour gets Start once, before anything else reaches it.</summary>
         static void Begin()
         {
-            foreach (var b in Live().SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(b => !b.started).ToArray())
+            foreach (var b in Live<MonoBehaviour>().Where(b => !b.started))
             {
                 b.started = true;
                 Call(b, "Start");
             }
         }
 
-        internal static IEnumerable<GameObject> Live()
+        /// <summary>The components of type T on active objects, as they are now.</summary>
+        public static T[] Live<T>()
         {
-            return Objects.Where(o => o.activeSelf).ToArray();
+            return Objects.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<T>()).ToArray();
         }
 
         public static void Remove(GameObject o)
@@ -156,7 +157,7 @@ namespace UnityEngine
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
-            return Engine.Live().Where(o => o.tag == tag).ToArray();
+            return Engine.Objects.Where(o => o.activeSelf && o.tag == tag).ToArray();
         }
     }
 
@@ -471,7 +472,7 @@ namespace UnityEngine
         /// <summary>Moves each body by its velocity, then sends enter and exit messages for its contacts.</summary>
         internal static void Step()
         {
-            var colliders = Engine.Live().SelectMany(o => o.components.OfType<Collider>()).ToArray();
+            var colliders = Engine.Live<Collider>();
             foreach (var body in colliders.Select(c => c.GetComponent<Rigidbody>()).Where(r => r != null))
             {
                 body.transform.position = body.transform.position + body.velocity * Time.deltaTime;
@@ -495,7 +496,7 @@ namespace UnityEngine
         {
             hitInfo = new RaycastHit();
             var d = direction.normalized;
-            foreach (var c in Engine.Live().SelectMany(o => o.components.OfType<Collider>()))
+            foreach (var c in Engine.Live<Collider>())
             {
                 var to = c.transform.position - origin;
                 float square = c.radius * c.radius, along = Vector3.Dot(to, d), miss = Vector3.Dot(to, to) - along * along;
@@ -581,7 +582,7 @@ namespace UnityEngine
     /// <summary>A pinhole camera with a 60° vertical field of view over the screen.</summary>
     public class Camera : Component
     {
-        public static Camera main { get { return Engine.Live().Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null); } }
+        public static Camera main { get { return Engine.Live<Camera>().FirstOrDefault(); } }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
