@@ -183,8 +183,8 @@ public class PlayerController : MonoBehaviour {
                         {
                             dir = (objs[i].transform.position - (Camera.main.GetComponent<Camera>().transform.position)).normalized;
                             QQtZZ = Vector3.Dot(dir, Camera.main.GetComponent<Camera>().transform.forward);
-                            // Targets more than 120° from the camera's forward get no marker.
-                            if (QQtZZ > -0.5)//QQtZZ 夹角余弦值，QQtZZ为1表示方向相同，QQtZZ为-1表示方向相反，QQtZZ结果越大，表示夹角越小
+                            // Targets behind the camera get no marker: their screen projection is mirrored.
+                            if (QQtZZ > 0)//QQtZZ 夹角余弦值，QQtZZ为1表示方向相同，QQtZZ为-1表示方向相反，QQtZZ结果越大，表示夹角越小
                             {
                                 screenPos = Camera.main.GetComponent<Camera>().WorldToScreenPoint(objs[i].transform.position);
                                 float XMMDS = Vector3.Distance(this.transform.position, objs[i].transform.position);
@@ -290,7 +290,7 @@ public class PlayerController : MonoBehaviour {
     /// </summary>
     void KeyboardInput()
     {
-        if (Input.GetKeyDown(KeyCode.UpArrow) && Input.GetKeyDown(KeyCode.Escape) && Input.GetKey(KeyCode.Alpha1))
+        if (Input.GetKey(KeyCode.UpArrow) && Input.GetKeyDown(KeyCode.Escape) && Input.GetKey(KeyCode.Alpha1))
         {
             GameGlobalInfo.GlobalInfo.selLevelNo = 0;
             Application.LoadLevel("GamePlay");

@@ -24,6 +24,8 @@ public class Scoregame : MonoBehaviour {
 	
 	IEnumerator Wait(){
 		yield return  new WaitForSeconds(2);
-		gamecontroler.isgmeclear = true;
+		// A level lost to the timer during this wait is not also cleared.
+		if (!gamecontroler.isgameover)
+			gamecontroler.isgmeclear = true;
 	}
 }

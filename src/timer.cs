@@ -15,8 +15,8 @@ public class timer: MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// This is checked before the decrement, so the flag is set on the frame after time reaches
-		// zero.
-		if (time <= 0) {
+		// zero. A level already cleared is not also lost.
+		if (time <= 0 && !gamecontroler.isgmeclear) {
 			gamecontroler.isgameover = true;
 				} 
 		// tick the timer as it counts down

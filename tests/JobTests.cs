@@ -332,6 +332,17 @@ public class JobTests : IDisposable
         Assert.Equal(1, Count(said, "[ad] sequence 3"));
         Assert.Equal(1, PlayerPrefs.GetInt("level1"));
         Assert.Equal(1, Find("player").transform.forward.z);
+        // Time running out just after the clear, or in the 2 s before it, still ends the level once.
+        foreach (var (left, shown, hidden) in new[] { (4f, "gameclear", "gameover"), (2.5f, "gameover", "gameclear") })
+        {
+            Host.Boot();
+            EnterLevel();
+            Get<timer>().time = left;
+            said = Run("stick 0 1", "wait 5");
+            Assert.Equal(1, Count(said, "[ad] sequence 3"));
+            Assert.True(Find(shown).activeSelf);
+            Assert.False(Find(hidden).activeSelf);
+        }
     }
 
     [Fact]
