@@ -29,7 +29,7 @@ public class PlayerController : MonoBehaviour {
 
     private float DistanceSee = 5000f;       //怪物的卡黎欧斯距离
     public Texture2D TargetTexture; //可射击怪物图片
-    private RaycastHit hit_0;
+    private RaycastHit hit;
 
 	Vector3 dir = new Vector3(0, 0, 0);
 
@@ -63,9 +63,9 @@ public class PlayerController : MonoBehaviour {
 
         // Probes 2 units along local X. On hitting Block_R the player is pushed back at 3 units/s
         // and the rest of Update is skipped, even at level end.
-        if (Physics.Raycast(posSight, direSight, out hit_0, 2f)) 
+        if (Physics.Raycast(posSight, direSight, out hit, 2f)) 
         {
-            if(hit_0.collider.tag == "Block_R")
+            if(hit.collider.tag == "Block_R")
             {
                 this.transform.Translate(-Vector3.forward*3 * Time.deltaTime);
                 return;
@@ -172,22 +172,21 @@ public class PlayerController : MonoBehaviour {
                 dir = (objs[i].transform.position - (this.transform.position)).normalized;
                 //计算出人物跟怪物点积，如果怪物在制定区域可以射击
                 //点击屏幕里的怪物时候才相应
-                float QQtZZ = Vector3.Dot(dir, this.transform.forward);
+                float cosAngle = Vector3.Dot(dir, this.transform.forward);
                 // A cosine of at least 0.5 means the target is within 60° of the player's facing.
-                if (QQtZZ >= 0.5)//QQtZZ 夹角余弦值，QQtZZ为1表示方向相同，QQtZZ为-1表示方向相反，QQtZZ结果越大，表示夹角越小,QQtZZ = 0.5 夹角60度范围内  
+                if (cosAngle >= 0.5)//cosAngle 夹角余弦值，cosAngle为1表示方向相同，cosAngle为-1表示方向相反，cosAngle结果越大，表示夹角越小,cosAngle = 0.5 夹角60度范围内  
                 {
-                    float KeLI = Vector3.Distance(objs[i].transform.position, this.transform.position);
-                    if (DistanceSee > KeLI)//如果目标距离小于卡黎欧斯的距离
+                    float distance = Vector3.Distance(objs[i].transform.position, this.transform.position);
+                    if (DistanceSee > distance)//如果目标距离小于卡黎欧斯的距离
                     {
                         if (objs[i].gameObject != null)
                         {
-                            dir = (objs[i].transform.position - (Camera.main.GetComponent<Camera>().transform.position)).normalized;
-                            QQtZZ = Vector3.Dot(dir, Camera.main.GetComponent<Camera>().transform.forward);
+                            dir = (objs[i].transform.position - (Camera.main.transform.position)).normalized;
+                            cosAngle = Vector3.Dot(dir, Camera.main.transform.forward);
                             // Targets behind the camera get no marker: their screen projection is mirrored.
-                            if (QQtZZ > 0)//QQtZZ 夹角余弦值，QQtZZ为1表示方向相同，QQtZZ为-1表示方向相反，QQtZZ结果越大，表示夹角越小
+                            if (cosAngle > 0)//cosAngle 夹角余弦值，cosAngle为1表示方向相同，cosAngle为-1表示方向相反，cosAngle结果越大，表示夹角越小
                             {
-                                screenPos = Camera.main.GetComponent<Camera>().WorldToScreenPoint(objs[i].transform.position);
-                                float XMMDS = Vector3.Distance(this.transform.position, objs[i].transform.position);
+                                screenPos = Camera.main.WorldToScreenPoint(objs[i].transform.position);
                                 // GUI y runs top-down while screen y runs bottom-up. The marker is
                                 // centred on x with its bottom edge at the target.
                                 GUI.DrawTexture(new Rect(screenPos.x - enemyTargetSize.x / 2, Screen.height - screenPos.y - enemyTargetSize.y, enemyTargetSize.x, enemyTargetSize.y), TargetTexture);
