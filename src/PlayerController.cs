@@ -246,7 +246,7 @@ public class PlayerController : MonoBehaviour {
         if (col.gameObject.tag == "Box")
         {
 
-            Scoregame.scroeget++;
+            Scoregame.scoreget++;
             AudioSource.PlayClipAtPoint(coinsound, Camera.main.transform.position, 2f);
             Destroy(col.gameObject, 1.0f);
         }

@@ -5,18 +5,18 @@ using UnityEngine.UI;
 public class Scoregame : MonoBehaviour {
 	public Text myscore;
 	public int targetscore;
-	public static int scroeget;
+	public static int scoreget;
 
 	void  Start () 
 	{
 		// Static, so it survives scene loads; reset here so each level starts counting from zero.
-		scroeget = 0;
+		scoreget = 0;
 	}
 
 	void  Update () 
 	{
-		myscore.text = "Score :" + scroeget.ToString();
-		if (scroeget == targetscore)
+		myscore.text = "Score :" + scoreget.ToString();
+		if (scoreget == targetscore)
 		{
 			StartCoroutine(Wait());
 		}
@@ -26,6 +26,6 @@ public class Scoregame : MonoBehaviour {
 		yield return  new WaitForSeconds(2);
 		// A level lost to the timer during this wait is not also cleared.
 		if (!gamecontroler.isgameover)
-			gamecontroler.isgmeclear = true;
+			gamecontroler.isgameclear = true;
 	}
 }

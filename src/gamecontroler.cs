@@ -15,7 +15,7 @@ public class gamecontroler : MonoBehaviour {
 	bool pausead;
 	public static bool ispause;
 	public static bool isgameover;
-	public static bool isgmeclear;
+	public static bool isgameclear;
 
 	/// <summary>
 	/// Statics and Time.timeScale outlive a scene reload, so each load of the level clears the
@@ -29,7 +29,7 @@ public class gamecontroler : MonoBehaviour {
 		gamepause.SetActive (false);
 		ispause = false;
 		isgameover = false;
-		isgmeclear = false;
+		isgameclear = false;
 		ui.SetActive (true);
 		ui2.SetActive (true);
 		ui3.SetActive (true);
@@ -96,7 +96,7 @@ public class gamecontroler : MonoBehaviour {
 			gameover.SetActive (true);
 		}
 
-		if(isgmeclear)
+		if(isgameclear)
 		{
 			GameGlobalInfo.GlobalInfo.gameState = GameGlobalInfo.GlobalInfo.enumGameState.LevelEnd;
 			AudioListener.pause = true;

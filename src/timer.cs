@@ -16,7 +16,7 @@ public class timer: MonoBehaviour {
 	void Update () {
 		// This is checked before the decrement, so the flag is set on the frame after time reaches
 		// zero. A level already cleared is not also lost.
-		if (time <= 0 && !gamecontroler.isgmeclear) {
+		if (time <= 0 && !gamecontroler.isgameclear) {
 			gamecontroler.isgameover = true;
 				} 
 		// tick the timer as it counts down

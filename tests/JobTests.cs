@@ -236,13 +236,13 @@ public class JobTests : IDisposable
         string said = Run("stick 0 1", "wait 0.5");
         Assert.Equal("Score :1", Label("score"));
         said += Run("wait 1.6");
-        Assert.Equal(3, Scoregame.scroeget);
+        Assert.Equal(3, Scoregame.scoreget);
         Assert.Equal(3, Count(said, "[audio] coin"));
         Assert.DoesNotContain(Engine.Objects, o => o.name == "coin1");
         Run("wait 1.4");
-        Assert.False(gamecontroler.isgmeclear);
+        Assert.False(gamecontroler.isgameclear);
         Run("wait 0.2");
-        Assert.True(gamecontroler.isgmeclear);
+        Assert.True(gamecontroler.isgameclear);
     }
 
     [Fact]
