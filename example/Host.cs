@@ -100,7 +100,7 @@ public static class Host
         Console.WriteLine("listener volume " + AudioListener.volume + " pause " + AudioListener.pause + "; timeScale " + Time.timeScale);
         Console.WriteLine("prefs " + string.Join(", ", PlayerPrefs.saved.Select(p => p.Key + "=" + p.Value)));
         Console.WriteLine("state " + GlobalInfo.gameState + " grounded " + GlobalInfo.groundFlag + " sound " + GlobalInfo.soundFlag + " level " + GlobalInfo.selLevelNo + " time left " + GlobalInfo.currTimes);
-        Console.WriteLine("score " + Scoregame.scoreget + " pause " + gamecontroler.ispause + " over " + gamecontroler.isgameover + " clear " + gamecontroler.isgameclear + " isaudio " + menucontroler.isaudio);
+        Console.WriteLine("score " + Scoregame.scoreget + " pause " + gamecontroler.ispause + " over " + gamecontroler.isgameover + " clear " + gamecontroler.isgameclear + " ismuted " + menucontroler.ismuted);
         foreach (var d in Engine.Drawn) Console.WriteLine("drawn " + d.image.name + " at " + d.rect.x.ToString("0") + "," + d.rect.y.ToString("0") + " size " + d.rect.width.ToString("0.#") + "x" + d.rect.height.ToString("0.#"));
         foreach (var l in Engine.Lines) Console.WriteLine("line " + V(l.start) + " to " + V(l.end) + " rgba " + l.color.r + "," + l.color.g + "," + l.color.b + "," + l.color.a);
     }

@@ -33,7 +33,7 @@ public class PlayerController : MonoBehaviour {
 
 	Vector3 dir = new Vector3(0, 0, 0);
 
-    float str = 0;
+    float steer = 0;
     float spd = 0;
 
 	private bool jumpFlag = false;
@@ -79,10 +79,10 @@ public class PlayerController : MonoBehaviour {
         // beyond ±0.7 picks a turn clip.
         if(!jumpFlag && !runFlag && GameGlobalInfo.GlobalInfo.gameState == GlobalInfo.enumGameState.Ingame && !playerAnimation.IsPlaying("Eat"))
         {   
-            if (str < -0.7) {
+            if (steer < -0.7) {
                 playerAnimation.CrossFade("LeftRound");
             }
-            else if (str > 0.7) {
+            else if (steer > 0.7) {
                 playerAnimation.CrossFade("RightRound");
             }
             else
@@ -92,7 +92,7 @@ public class PlayerController : MonoBehaviour {
         }
 
 		// The turn amount is scaled by deltaTime, so turning speed does not depend on frame rate.
-		this.transform.RotateAroundLocal (Vector3.up, Time.deltaTime * str);
+		this.transform.RotateAroundLocal (Vector3.up, Time.deltaTime * steer);
 
 	}
 
@@ -102,7 +102,7 @@ public class PlayerController : MonoBehaviour {
             return;
 
         // Input is read in FixedUpdate, and Update uses the last value read.
-        str = myTouchController.GetAxis("Horizontal");
+        steer = myTouchController.GetAxis("Horizontal");
         spd = myTouchController.GetAxis("Vertical");
 
         KeyboardInput();
@@ -123,7 +123,7 @@ public class PlayerController : MonoBehaviour {
         }
 
         // Splash shows only while steering off the ground. A jump below turns it on regardless.
-        if (str == 0 || GameGlobalInfo.GlobalInfo.groundFlag)
+        if (steer == 0 || GameGlobalInfo.GlobalInfo.groundFlag)
         {
             waterParticle.SetActive(false);
         }

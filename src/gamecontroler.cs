@@ -43,19 +43,19 @@ public class gamecontroler : MonoBehaviour {
 	
 	void Update () 
 	{
-		if(menucontroler.isaudio){
+		if(menucontroler.ismuted){
 			AudioListener.pause = true;
 			
 		}
-		if(!menucontroler.isaudio){
+		if(!menucontroler.ismuted){
 			AudioListener.pause = false;
 			
 		}
 		if (Input.GetKeyDown (KeyCode.Escape))
 			ispause = true;
 
-		// This comes after the isaudio check: pause, game over and clear each set
-		// AudioListener.pause last, so they keep audio silenced whatever isaudio says.
+		// This comes after the ismuted check: pause, game over and clear each set
+		// AudioListener.pause last, so they keep audio silenced whatever ismuted says.
 		if(ispause)
 		{
 

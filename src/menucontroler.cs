@@ -5,7 +5,7 @@ public GameObject exitbox,menubox,soundon,soundoff;
 /// <summary>
 /// Static, so the setting outlasts scene loads; true means sound is paused.
 /// </summary>
-public static bool isaudio;
+public static bool ismuted;
 
 	void Start () {
 	
@@ -22,13 +22,13 @@ public static bool isaudio;
 		{
 			exit();
 		}
-		// The buttons only flip isaudio; this reapplies pause state and icons every frame.
-		if (isaudio) {
+		// The buttons only flip ismuted; this reapplies pause state and icons every frame.
+		if (ismuted) {
 			AudioListener.pause = true;
 						soundoff.SetActive (true);
 						soundon.SetActive (false);
 				}
-		if (!isaudio) {
+		if (!ismuted) {
 			AudioListener.pause = false;
 						soundoff.SetActive (false);
 						soundon.SetActive (true);
@@ -51,10 +51,10 @@ public static bool isaudio;
 
 	public void audioon() {
 		PlayAudioClip (this.crash1, transform.position, 2.0f);
-		isaudio = false;
+		ismuted = false;
 				}
 	public void audioff() {
-		isaudio = true;
+		ismuted = true;
 		PlayAudioClip (this.crash1, transform.position, 2.0f);
 		        }
 	

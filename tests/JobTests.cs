@@ -30,7 +30,7 @@ public class JobTests : IDisposable
         GlobalInfo.groundFlag = false;
         GlobalInfo.selLevelNo = 0;
         GlobalInfo.gameState = GlobalInfo.enumGameState.Ingame;
-        menucontroler.isaudio = false;
+        menucontroler.ismuted = false;
     }
 
     /// <summary>Runs the host's commands and returns what the game printed meanwhile.</summary>
@@ -127,7 +127,7 @@ public class JobTests : IDisposable
         EnterLevel();
         Run("wait 0.1");
         Assert.True(AudioListener.pause);
-        menucontroler.isaudio = false;
+        menucontroler.ismuted = false;
         Host.Boot();
         Run("click MainScript.PressSound");
         Assert.Equal(0, AudioListener.volume);
